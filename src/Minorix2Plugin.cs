@@ -22,7 +22,7 @@ public class Minorix2Plugin : BaseUnityPlugin
     #region Awake
 
     /// <summary>
-    /// Order matters: logging is set up first because both Init calls below log, and PInfo is set
+    /// Order matters: logging is set up first because the Init calls below log, and PInfo is set
     /// before anything reads the plugin's location.
     /// </summary>
     public void Awake()
@@ -36,6 +36,7 @@ public class Minorix2Plugin : BaseUnityPlugin
         Log.Info("Minorix2 Info from DLL");
 
         Log.Info("Minorix2 Wwise SoundBank Loading Through R2API.Sound");
+        SoundBank.Init();
 
         // Installs the state hooks once per game session. The Init that follows loads the pillar
         // prefab synchronously, blocking Awake until the load finishes.

@@ -37,6 +37,12 @@ public class MithrixStateHooks
                 MithrixIntroManager.TriggerIntro(self.outer.gameObject);
             }
         };
+        // A new encounter re-arms the intro.
+        On.EntityStates.Missions.BrotherEncounter.Phase1.OnEnter += (orig, self) =>
+        {
+            orig(self);
+            MithrixIntroManager.ResetEncounter();
+        };
         On.EntityStates.Missions.BrotherEncounter.Phase2.OnEnter += (orig, self) =>
         {
             orig(self);
@@ -251,8 +257,9 @@ public class MithrixStateHooks
                 Log.Info("Mithrix Phase 4 Enter -> Weak");
 
                 // The component is added to the encounter state's object, not the boss body, and
-                // Initialize is not called on it.
+                // with no delay it plays there on its first Update.
                 var delayedTrigger = self.gameObject.AddComponent<Phase4WeakScript>();
+                delayedTrigger.Initialize(0f, self.gameObject);
 
                 Phase4Entered = true;
             }
