@@ -15,11 +15,16 @@ namespace Minorix2;
 public class MithrixStateHooks
 {
     /// <summary>
-    /// Static flags that make each phase line play at most once. Nothing in this class sets them
-    /// back to false.
+    /// Static flags that make each phase line play at most once an encounter. Phase 1 of a new
+    /// encounter sets them back to false.
     /// </summary>
     public static bool Phase3Entered = false;
     public static bool Phase4Entered = false;
+
+    /// <summary>
+    /// The encounter that the last phase 1 started. It is gone once its stage is left.
+    /// </summary>
+    private static GameObject encounterObj;
 
     public static void Init()
     {
@@ -37,10 +42,13 @@ public class MithrixStateHooks
                 MithrixIntroManager.TriggerIntro(self.outer.gameObject);
             }
         };
-        // A new encounter re-arms the intro.
+        // A new encounter re-arms the intro and the phase lines.
         On.EntityStates.Missions.BrotherEncounter.Phase1.OnEnter += (orig, self) =>
         {
             orig(self);
+            encounterObj = self.outer.gameObject;
+            Phase3Entered = false;
+            Phase4Entered = false;
             MithrixIntroManager.ResetEncounter();
         };
         On.EntityStates.Missions.BrotherEncounter.Phase2.OnEnter += (orig, self) =>
@@ -233,8 +241,7 @@ public class MithrixStateHooks
         // Check if the state is valid
         if (self.outer && self.outer.gameObject && !MithrixIntroManager.IsIntroActive)
         {
-            // Phase 3 is skipped while the intro runs, and it only ever plays once because the
-            // flag is never cleared.
+            // Phase 3 is skipped while the intro runs, and it plays once an encounter.
             if (!Phase3Entered)
             {
                 Log.Info("Mithrix Phase 3 Enter -> Useless");
@@ -266,13 +273,13 @@ public class MithrixStateHooks
         }
     }
     /// <summary>
-    /// This fires for any master's body death. The only filter is a player-controlled body, so
-    /// every player death in the game plays the line.
+    /// This fires for any master's body death. Only a player-controlled body's death while the
+    /// encounter's stage lasts plays the line.
     /// </summary>
     private static void CharacterMaster_OnBodyDeath(On.RoR2.CharacterMaster.orig_OnBodyDeath orig, CharacterMaster self, CharacterBody body)
     {
         orig(self, body);
-        if (self && body && body.isPlayerControlled && self.gameObject)
+        if (self && body && body.isPlayerControlled && self.gameObject && encounterObj)
         {
             Log.Info("Player Died/Revived on Mithrix Fight -> Useless");
             Util.PlaySound("Play_Mp_useless", self.gameObject);
@@ -434,8 +441,8 @@ public class MinosCorpseLevitator : MonoBehaviour
         startPosition = transform.position;
         startRotation = transform.rotation;
         // Throws if the object has no ModelLocator or modelTransform. The turn is about a
-        // world-space axis taken once here.
-        targetRotation = startRotation * Quaternion.AngleAxis(-98f, GetComponent<ModelLocator>().modelTransform.right);
+        // world-space axis taken once here, so it is applied after the start rotation.
+        targetRotation = Quaternion.AngleAxis(-98f, GetComponent<ModelLocator>().modelTransform.right) * startRotation;
 
         CharacterMotor companionMotor = GetComponent<CharacterMotor>();
         // The motor is turned off so it does not pull the body back down while the position is

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using EntityStates.Missions.BrotherEncounter;
 using Example;
 using Minorix2;
 using RoR2;
@@ -140,40 +141,45 @@ public class PluginTests
     }
 
     [Fact]
-    public void Phase3PlaysItsLineOnceAndNotDuringTheIntro()
+    public void Phase3PlaysItsLineOnceAnEncounterAndNotDuringTheIntro()
     {
-        MithrixStateHooks.Phase3Entered = false;
         Assert.Equal(new[] { "Play_Mp_intro2" }, Play("phase1", "spawn", "phase3"));
         Assert.Equal(new[] { "Play_Mp_useless" }, Play("phase1", "phase3", "phase3"));
+        Assert.Equal(new[] { "Play_Mp_useless" }, Play("phase1", "phase3"));
     }
 
     [Fact]
-    public void Phase4PlaysTheWeakLineOnce()
+    public void Phase4PlaysTheWeakLineOnceAnEncounter()
     {
-        MithrixStateHooks.Phase4Entered = false;
-        Assert.Equal(new[] { "Play_Mp_weak" }, Play("phase4", "wait 1", "phase4", "wait 1"));
+        Assert.Equal(new[] { "Play_Mp_weak" }, Play("phase1", "phase4", "wait 1", "phase4", "wait 1"));
+        Assert.Equal(new[] { "Play_Mp_weak" }, Play("phase1", "phase4", "wait 1"));
     }
 
     [Fact]
-    public void PlayerDeathPlaysItsLineOnTheMasterAndOtherDeathsNone()
+    public void PlayerDeathPlaysItsLineOnTheMasterWhileTheEncounterLastsAndOtherDeathsNone()
     {
-        Play("playerdeath");
+        Play("phase1", "playerdeath");
         Assert.Equal(("Play_Mp_useless", host.PlayerBody.master.gameObject), AkSoundEngine.Playing.Single());
         AkSoundEngine.Playing.Clear();
         host.BossBody.master.OnBodyDeath(host.BossBody);
         Assert.Empty(AkSoundEngine.Playing);
+
+        var leftStage = new GameObject("BrotherEncounter");
+        leftStage.AddComponent<EntityStateMachine>().SetState(new Phase1());
+        GameObject.Destroy(leftStage);
+        Assert.Empty(Play("wait 0.1", "playerdeath"));
     }
 
     [Fact]
     public void FinalDeathStagesTheOutroThePillarAndTheRisingCorpse()
     {
-        MithrixStateHooks.Phase4Entered = true;
+        Play("phase1", "phase4", "wait 0.1");
         PrintController print = host.Model.GetComponent<PrintController>();
         GameObject effects = host.Model.transform.Find("BrotherDeathEffects").gameObject;
         Vector3 start = host.Boss.transform.position;
         Vector3 front = start + 3f * host.Model.transform.forward;
 
-        Assert.Equal(new[] { "Play_Mp_outro" }, Play("phase1", "death"));
+        Assert.Equal(new[] { "Play_Mp_outro" }, Play("death"));
         Assert.False(print.enabled);
         Assert.False(effects.activeSelf);
         Assert.Empty(Play("wait 15"));
