@@ -1,8 +1,5 @@
 using BepInEx;
-using BepInEx.Logging;
 using RoR2;
-using UnityEngine;
-using UnityEngine.AddressableAssets;
 
 namespace Minorix2;
 

@@ -1,4 +1,3 @@
-using EntityStates.BrotherMonster;
 using RoR2;
 using UnityEngine;
 

@@ -1,10 +1,7 @@
 using EntityStates.BrotherMonster;
-using EntityStates.Missions.BrotherEncounter;
 using RoR2;
-using RoR2.Audio;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
-using static On.EntityStates.BrotherMonster.SkySpawnState;
 
 namespace Minorix2;
 

@@ -99,10 +99,3 @@ namespace RoR2.Projectile
     {
     }
 }
-
-namespace RoR2.Audio
-{
-    public class NetworkSoundEventDef
-    {
-    }
-}
