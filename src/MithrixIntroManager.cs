@@ -4,7 +4,7 @@ using UnityEngine;
 namespace Minorix2;
 
 /// <summary>
-/// Runs the intro voice line and mutes attack lines for introDuration seconds, or until Shup ends
+/// Runs the intro voice line and mutes attack lines for introDuration seconds, or until EndIntro ends
 /// it early.
 /// </summary>
 public static class MithrixIntroManager
@@ -72,7 +72,7 @@ public static class MithrixIntroManager
             // Time is up, release the lock on all attack sounds
             if (introTimer <= 0f)
             {
-                Shup();
+                EndIntro();
                 // The flag stays true, so the intro cannot start again this encounter.
                 hasPlayedThisEncounter = true;
 
@@ -85,7 +85,7 @@ public static class MithrixIntroManager
     /// Ends the intro early or on time: it unmutes the attack lines and stops and destroys the
     /// emitter, which cuts the intro voice off.
     /// </summary>
-    public static void Shup()
+    public static void EndIntro()
     {
         IsIntroActive = false;
         introTimer = 0f;

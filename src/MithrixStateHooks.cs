@@ -55,7 +55,7 @@ public class MithrixStateHooks
             // hurt line plays in its place.
             if (MithrixIntroManager.IsIntroActive)
             {
-                MithrixIntroManager.Shup();
+                MithrixIntroManager.EndIntro();
                 Util.PlaySound("Play_Mp_hurt", self.outer.gameObject);
                 Log.Info("Phase 1 Psuedoskipped");
             }
@@ -89,7 +89,7 @@ public class MithrixStateHooks
         {
             if (MithrixIntroManager.IsIntroActive)
             {
-                MithrixIntroManager.Shup();
+                MithrixIntroManager.EndIntro();
                 Log.Info("Phase 1 Psuedoskipped");
             }
             // StopAll runs before the hurt line so the line is not layered over whatever was
