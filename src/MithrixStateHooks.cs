@@ -349,25 +349,25 @@ public class Phase4WeakScript : MonoBehaviour
 {
     private bool hasFired = false;
     private float delayTimer;
-    private GameObject mithrixObj;
+    private GameObject emitterObj;
 
     public void Initialize(float delay, GameObject obj)
     {
         delayTimer = delay;
-        mithrixObj = obj;
+        emitterObj = obj;
     }
 
     private void Update()
     {
-        // Run once, and stop if the body was destroyed or the script disabled mid-wait
-        if (hasFired || mithrixObj == null) return;
+        // Run once, and stop if the object was destroyed or the script disabled mid-wait
+        if (hasFired || emitterObj == null) return;
 
         delayTimer -= Time.deltaTime;
 
         if (delayTimer <= 0f)
         {
             // Play the phase 4 line once the delay has run out
-            Util.PlaySound("Play_Mp_weak", mithrixObj);
+            Util.PlaySound("Play_Mp_weak", emitterObj);
 
             hasFired = true;
 
@@ -441,10 +441,10 @@ public class MinosCorpseLevitator : MonoBehaviour
         // world-space axis taken once here, so it is applied after the start rotation.
         targetRotation = Quaternion.AngleAxis(-98f, GetComponent<ModelLocator>().modelTransform.right) * startRotation;
 
-        CharacterMotor companionMotor = GetComponent<CharacterMotor>();
+        CharacterMotor characterMotor = GetComponent<CharacterMotor>();
         // The motor is turned off so it does not pull the body back down while the position is
         // being set directly.
-        if (companionMotor) companionMotor.enabled = false;
+        if (characterMotor) characterMotor.enabled = false;
     }
 
     void Update()
